@@ -28,7 +28,7 @@ namespace ZALMEZO{
       HttpChannel chan =  new HttpChannel(8085);
       ChannelServices.RegisterChannel(chan);
       RemotingConfiguration.RegisterWellKnownServiceType(
-        typeof(CompServer),"NotifyObj",WellKnownObjectMode.SingleCall);
+        typeof(CompServer),"NotifyObj",WellKnownObjectMode.Singleton);
 
       Console.WriteLine("\n  Hit <enter> to exit...");
       Console.ReadLine();
