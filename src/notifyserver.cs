@@ -60,15 +60,18 @@ namespace ZALMEZO{
         Console.WriteLine(ex.ToString());
         Console.WriteLine("  Error in Connection to client");
         this.disconnect();
+        return false;
       }
-      return true;
+      return Client != null;
     }
 
     public void getFile(string fileName, string Name){
       byte[] RcvdBytes; 
       int n = 0;
       try{ 
-        FileStream fs = File.OpenRead(fileName); 
+        if(!Path.GetFullPath(fileName).StartsWith(Environment.CurrentDirectory + Path.DirectorySeparatorChar))
+          throw new UnauthorizedAccessException(fileName + " is outside the server's folder");
+        using(FileStream fs = File.OpenRead(fileName))
         if(fs.CanSeek){ 
           while((fs.Length > (n*512))){
             
@@ -85,7 +88,6 @@ namespace ZALMEZO{
           }
           Console.WriteLine("File successfully sent");
         } 
-        fs.Close(); 
       }
       catch(Exception ex){ 
        Console.WriteLine(ex.Message); 

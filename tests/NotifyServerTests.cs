@@ -9,6 +9,7 @@ public class NotifyServerTests
   {
     string dir = AppContext.BaseDirectory;
     ProcessStartInfo si = new ProcessStartInfo("mono", "\"" + Path.Combine(dir, "notifyserver.exe") + "\"");
+    si.WorkingDirectory = Path.GetDirectoryName(outFile);
     si.UseShellExecute = false;
     si.RedirectStandardInput = true;
     si.RedirectStandardOutput = true;
@@ -36,11 +37,13 @@ public class NotifyServerTests
   }
 
   [Fact]
-  public void GetFileOfAMissingFileSendsNothing()
+  public void GetFileOfAMissingOrOutsideFileSendsNothing()
   {
-    string outFile = Path.GetTempFileName() + ".out";
-    string output = Run(outFile + ".missing", outFile);
+    string file = Path.GetTempFileName(), outFile = file + ".out";
+    string output = Run(file + ".missing", outFile);
     Assert.False(File.Exists(outFile));
+    Assert.DoesNotContain("File successfully sent", output);
+    output = Run(file, Path.Combine(AppContext.BaseDirectory, Path.GetRandomFileName()));
     Assert.DoesNotContain("File successfully sent", output);
   }
 }
