@@ -48,9 +48,9 @@ namespace ZALMEZO{
       Console.WriteLine(machineName);
       try{
         machineName = Name;
-        string serverName = "http://"+machineName+":"+portNumber+"/NotifyClientObj";
+        string clientUrl = "http://"+machineName+":"+portNumber+"/NotifyClientObj";
         Client = (ClientRemote.NotifyClientRemote)Activator.GetObject(
-          typeof(ClientRemote.NotifyClientRemote),serverName);
+          typeof(ClientRemote.NotifyClientRemote),clientUrl);
         clientTable[Name] = Client;
         if(Client == null)
           Console.WriteLine("can't activate object");
