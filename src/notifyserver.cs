@@ -82,8 +82,7 @@ namespace ZALMEZO{
             if(rc >= 0){
               if(rc < 512)
                 Array.Resize(ref RcvdBytes, rc);
-              ClientRemote.NotifyClientRemote objx = (ClientRemote.NotifyClientRemote)clientTable[Name];
-              objx.acceptChunk(RcvdBytes);
+              ((ClientRemote.NotifyClientRemote)clientTable[Name]).acceptChunk(RcvdBytes);
             }
           }
           Console.WriteLine("File successfully sent");
